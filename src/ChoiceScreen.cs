@@ -166,7 +166,7 @@ public class ChoiceScreen : AScreen
         TextMeshProUGUI choiceBTNText;
         foreach (var buttonBTN in choiceButtons)
         {
-            choiceBTNText = buttonBTN.GetComponentInChildren<TextMeshProUGUI>();
+            choiceBTNText = buttonBTN.GetComponentInChildren<TextMeshProUGUI>(true);
             // Auto-sizing is turned off so the shared size is not recalculated per label.
             choiceBTNText.enableAutoSizing = false;
             choiceBTNText.fontSize = choiceTextMinimumFontSize;
@@ -177,11 +177,10 @@ public class ChoiceScreen : AScreen
     {
         //Kill Preview Animations
         if (chronoTween != null) chronoTween.Kill();
-        // Entries for buttons that never animated stay null, so this loop relies on every slot
-        // having been filled by an earlier open.
+        // Entries for buttons that never animated stay null and are skipped.
         foreach (var buttonTween in popButtonTweens)
         {
-            buttonTween.Kill();
+            buttonTween?.Kill();
         }
 
         UIManager.Instance.PlayClickSound();

@@ -27,7 +27,7 @@ public class FormScreen : AScreen
 
     void Start()
     {
-        errorPanelText = errorPanel.GetComponentInChildren<TextMeshProUGUI>();
+        errorPanelText = errorPanel.GetComponentInChildren<TextMeshProUGUI>(true);
         // Colours are captured on Start so re-showing the panel can restore them after any change.
         panelInitialColor = errorPanel.color;
         panelTextInitialColor = errorPanelText.color;

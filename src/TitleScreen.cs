@@ -35,12 +35,14 @@ public class TitleScreen : AScreen
 
     void Start()
     {
-        // The isOn assignment below fires the listener; this flag keeps that first call silent.
+        // The isOn assignment below fires the listener only on a change; this flag keeps that call
+        // silent.
         isAutoToggle = true;
         // 3 is the unset default, so a player with no saved value counts as a first game; saved 1
         // or 0 both read as not first.
         GameManager.Instance.isFirstGame = PlayerPrefs.GetInt("firstGame", 3) == 3;
         firstGameToggle.isOn = GameManager.Instance.isFirstGame;
+        isAutoToggle = false;
     }
 
     void OnClickFirstGame(bool value)
@@ -57,8 +59,7 @@ public class TitleScreen : AScreen
         GameManager.Instance.isFirstGame = value;
         firstGameInstructions.SetActive(value);
 
-        // If setting isOn in Start does not change the value, no event fires and the flag stays
-        // set, which mutes the first real click.
+        // Set only while Start assigns isOn, so that call plays no sound.
         if (isAutoToggle)
         {
             isAutoToggle = false;
