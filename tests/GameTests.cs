@@ -296,7 +296,7 @@ public class GameTests
     }
 
     [Fact]
-    public void EndPostsTheResultsOnlyWhenAnIdentifierWasTyped()
+    public async Task EndPostsTheResultsOnlyWhenAnIdentifierWasTyped()
     {
         var server = new TcpListener(IPAddress.Loopback, 0);
         server.Start();
@@ -305,7 +305,7 @@ public class GameTests
         StartGame("ana");
         Play("BACDE", () => Trigger("RecapScreen") == "Open");
         Assert.True(received.IsCompleted);
-        var form = HttpUtility.ParseQueryString(received.Result);
+        var form = HttpUtility.ParseQueryString(await received);
         Assert.Equal(new[] { "ana", "1", "B", "A", "C", "D", "E" }, new[] { "identifier", "1erEnvoi", "q1", "q2", "q3", "q4", "q5" }.Select(field => form[field]));
         Assert.NotEmpty(form["date"]);
 
