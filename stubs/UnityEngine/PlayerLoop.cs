@@ -55,6 +55,8 @@ namespace UnityEngine
         public static void Frame()
         {
             frame++;
+            // One started during this frame resumes on the next.
+            var waiting = coroutines.ToArray();
             foreach (var script in Scripts().Where(script => !script.started))
             {
                 script.started = true;
@@ -64,7 +66,7 @@ namespace UnityEngine
             {
                 if (script && script.gameObject.activeInHierarchy) Send(script, "Update");
             }
-            foreach (var coroutine in coroutines.ToArray())
+            foreach (var coroutine in waiting)
             {
                 if (!coroutine.owner || !coroutine.owner.gameObject.activeInHierarchy) coroutines.Remove(coroutine);
                 else if (!(coroutine.routine.Current is AsyncOperation operation) || operation.isDone) Resume(coroutine.owner, coroutine.routine);
