@@ -248,13 +248,20 @@ public class ChoiceScreen : AScreen
         emission.rateOverTime = 3 * chronoCompletion;
 
         var cosValue = Mathf.Sin(Time.time * chronoShakeStartSpeed + curveCompletion * chronoShakeAdditionalSpeed);
-        // Tilt starts at chronoShakeStartStrength and swings wider as the curve rises, up to
-        // chronoShakeStrength degrees either way.
-        brain.eulerAngles = new Vector3(0, 0, curveCompletion * chronoShakeStrength * cosValue + chronoShakeStartStrength);
+        // Shake starts at chronoShakeStartStrength degrees either way and swings wider as the curve
+        // rises, by up to chronoShakeStrength more.
+        brain.eulerAngles = new Vector3(0, 0, (chronoShakeStartStrength + curveCompletion * chronoShakeStrength) * cosValue);
     }
 
     void SelectChoice(int choiceIndex)
     {
+        // One choice a question: buttons go off at once, so a second click, also during the close
+        // animation, picks nothing.
+        foreach (var buttonBTN in choiceButtons)
+        {
+            buttonBTN.interactable = false;
+        }
+
         // Reset the shake and stop heat effects, since a click can end the chrono before its tween
         // completes.
         brain.eulerAngles = Vector3.zero;

@@ -46,6 +46,7 @@ public class InteractiveManager : MonoBehaviour
         if (_instance != null && _instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         _instance = this;
@@ -66,8 +67,9 @@ public class InteractiveManager : MonoBehaviour
     public void SetInteractivity(SequenceInteractive.INTERACTIVE_TYPE type)
     {
         currentInterativeType = type;
-        // The action count starts again at zero for every interactive sequence.
+        // The action count and the swipe result start again for every interactive sequence.
         currentActionCount = 0;
+        hasDoneCorrectSwipe = false;
 
         // ENABLE ACTION ITEMS
         hud.SetInteractiveUIVisibility(type, true);
@@ -275,6 +277,7 @@ public class InteractiveManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+            _instance = null;
     }
 }

@@ -11,7 +11,7 @@ public class ReadAndWriteDatas : MonoBehaviour
 {
     public static ReadAndWriteDatas instance;
     public Datas datas;
-    const string URL = "http://survey.example/teachmod-re/send2.php";
+    const string URL = "https://survey.example/teachmod-re/send2.php";
 
     private void Awake()
     {
@@ -45,12 +45,11 @@ public class ReadAndWriteDatas : MonoBehaviour
         form.AddField("q4", datas.answerQ4.ToString());
         form.AddField("q5", datas.answerQ5.ToString());
 
-        var www = UnityWebRequest.Post(URL, form);
+        using var www = UnityWebRequest.Post(URL, form);
 
         yield return www.SendWebRequest();
 
-        // Only Success and DataProcessingError are handled. Any other result leaves both panels as
-        // they are.
+        // Any end hides the loading panel; a connection, HTTP or data error also shows the error panel.
         switch (www.result)
         {
             case UnityWebRequest.Result.Success:
@@ -58,7 +57,11 @@ public class ReadAndWriteDatas : MonoBehaviour
                     panelLoading.SetActive(false);
                 break;
 
+            case UnityWebRequest.Result.ConnectionError:
+            case UnityWebRequest.Result.ProtocolError:
             case UnityWebRequest.Result.DataProcessingError:
+                if (panelLoading)
+                    panelLoading.SetActive(false);
                 if (panelError)
                 {
                     // The error panel needs a legacy UI Text child to show the message.

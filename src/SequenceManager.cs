@@ -56,6 +56,7 @@ public class SequenceManager : MonoBehaviour
         if(_instance != null && _instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         _instance = this;
@@ -193,7 +194,8 @@ public class SequenceManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+            _instance = null;
     }
 
     [Serializable]

@@ -42,7 +42,9 @@ public class TitleScreen : AScreen
         // or 0 both read as not first.
         GameManager.Instance.isFirstGame = PlayerPrefs.GetInt("firstGame", 3) == 3;
         firstGameToggle.isOn = GameManager.Instance.isFirstGame;
-        isAutoToggle = false;
+        // The same value raises no change, so the switch is set up here, still silent.
+        if (isAutoToggle)
+            OnClickFirstGame(firstGameToggle.isOn);
     }
 
     void OnClickFirstGame(bool value)

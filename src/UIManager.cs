@@ -52,6 +52,7 @@ public class UIManager : MonoBehaviour
         if (_instance != null && _instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         _instance = this;
@@ -132,6 +133,7 @@ public class UIManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+            _instance = null;
     }
 }

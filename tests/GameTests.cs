@@ -4,7 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -159,7 +162,7 @@ public class GameTests
         Assert.Equal(new[] { true, true, false, false, false }, Enumerable.Range(0, 5).Select(i => Shown("ChoiceScreen.choiceButtons[" + i + "]")));
         Assert.Equal(TextsDatas.choicesDatas["S0/02/B"], Text("ChoiceScreen.choiceButtons[1]"));
         Assert.Equal(2, Regex.Matches(output.ToString(), "popSound: play pop").Count);
-        Do("click ChoiceScreen.choiceButtons[1]", "wait 1");
+        Do("click ChoiceScreen.choiceButtons[1]", "click ChoiceScreen.choiceButtons[0]", "wait 1");
         Assert.Equal(Sequence.CHOICE.B, ReadAndWriteDatas.instance.datas.answerQ1);
         Assert.True(Played("S0/02/B"));
         Assert.DoesNotContain("error", output.ToString());
@@ -296,18 +299,34 @@ public class GameTests
     }
 
     [Fact]
-    public async Task EndPostsTheResultsOnlyWhenAnIdentifierWasTyped()
+    public async Task EndPostsTheResultsOverTlsOnlyWhenAnIdentifierWasTyped()
     {
         var server = new TcpListener(IPAddress.Loopback, 0);
         server.Start();
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
-        var received = Task.Run(() => Receive(server));
-        StartGame("ana");
-        Play("BACDE", () => Trigger("RecapScreen") == "Open");
-        Assert.True(received.IsCompleted);
-        var form = HttpUtility.ParseQueryString(await received);
-        Assert.Equal(new[] { "ana", "1", "B", "A", "C", "D", "E" }, new[] { "identifier", "1erEnvoi", "q1", "q2", "q3", "q4", "q5" }.Select(field => form[field]));
-        Assert.NotEmpty(form["date"]);
+        // The research host's certificate, trusted by this user for the test.
+        using var key = RSA.Create(2048);
+        var request = new CertificateRequest("CN=survey.example", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        var names = new SubjectAlternativeNameBuilder();
+        names.AddDnsName("survey.example");
+        request.CertificateExtensions.Add(names.Build());
+        using var certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+        using var trusted = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+        trusted.Open(OpenFlags.ReadWrite);
+        trusted.Add(certificate);
+        try
+        {
+            var received = Task.Run(() => Receive(server, certificate));
+            StartGame("ana");
+            Play("BACDE", () => Trigger("RecapScreen") == "Open");
+            var form = HttpUtility.ParseQueryString(await received.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.Equal(new[] { "ana", "1", "B", "A", "C", "D", "E" }, new[] { "identifier", "1erEnvoi", "q1", "q2", "q3", "q4", "q5" }.Select(field => form[field]));
+            Assert.NotEmpty(form["date"]);
+        }
+        finally
+        {
+            trusted.Remove(certificate);
+        }
 
         PlayerLoop.Boot("Main");
         StartGame();
@@ -316,21 +335,28 @@ public class GameTests
         server.Stop();
     }
 
-    // Reads one posted request and answers 200.
-    static string Receive(TcpListener server)
+    // Takes the tunnel to the research host, opens TLS there, reads one posted form and answers 200.
+    static string Receive(TcpListener server, X509Certificate2 certificate)
     {
         using var client = server.AcceptTcpClient();
-        var stream = client.GetStream();
+        var tunnel = client.GetStream();
+        Assert.Equal("CONNECT survey.example:443 HTTP/1.1", Head(new StreamReader(tunnel, Encoding.ASCII)).First());
+        tunnel.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+        using var stream = new SslStream(tunnel);
+        stream.AuthenticateAsServer(certificate);
         var reader = new StreamReader(stream, Encoding.ASCII);
-        int length = 0;
-        for (string line; (line = reader.ReadLine()) != "";)
-        {
-            if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(line.Substring(15));
-        }
+        var length = int.Parse(Head(reader).First(line => line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)).Substring(15));
         var body = new char[length];
         reader.ReadBlock(body, 0, length);
         stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n"));
         return new string(body);
+    }
+
+    static List<string> Head(StreamReader reader)
+    {
+        var lines = new List<string>();
+        for (string line; (line = reader.ReadLine()) != "";) lines.Add(line);
+        return lines;
     }
 
     [Fact]
@@ -362,6 +388,17 @@ public class GameTests
         Assert.Equal(2, Regex.Matches(output.ToString(), "scene Main loaded").Count);
         Assert.Equal("Open", Trigger("WarningScreen"));
         Assert.Null(Trigger("RecapScreen"));
+    }
+
+    [Fact]
+    public void ASecondManagerLeavesTheFirstInPlace()
+    {
+        Do("wait 0.1");
+        var managers = new MonoBehaviour[] { GameManager.Instance, UIManager.Instance, SequenceManager.Instance, InteractiveManager.Instance };
+        foreach (var manager in managers) new GameObject("duplicate").AddComponent(manager.GetType());
+        Do("wait 0.1");
+        Assert.Equal(managers, new MonoBehaviour[] { GameManager.Instance, UIManager.Instance, SequenceManager.Instance, InteractiveManager.Instance });
+        Assert.Null(Actions.Find("duplicate"));
     }
 
     [Fact]

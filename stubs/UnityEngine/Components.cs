@@ -224,7 +224,7 @@ namespace UnityEngine.Networking
     {
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result
         {
@@ -265,6 +265,11 @@ namespace UnityEngine.Networking
                 error = exception.Message;
             }
             return new UnityWebRequestAsyncOperation { isDone = true };
+        }
+
+        // The answer is read in SendWebRequest; nothing is left to release.
+        public void Dispose()
+        {
         }
     }
 }
