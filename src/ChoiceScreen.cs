@@ -247,10 +247,10 @@ public class ChoiceScreen : AScreen
         var emission = smokeParticles.emission;
         emission.rateOverTime = 3 * chronoCompletion;
 
-        var cosValue = Mathf.Sin(Time.time * chronoShakeStartSpeed + curveCompletion * chronoShakeAdditionalSpeed);
+        var sinValue = Mathf.Sin(Time.time * chronoShakeStartSpeed + curveCompletion * chronoShakeAdditionalSpeed);
         // Shake starts at chronoShakeStartStrength degrees either way and swings wider as the curve
         // rises, by up to chronoShakeStrength more.
-        brain.eulerAngles = new Vector3(0, 0, (chronoShakeStartStrength + curveCompletion * chronoShakeStrength) * cosValue);
+        brain.eulerAngles = new Vector3(0, 0, (chronoShakeStartStrength + curveCompletion * chronoShakeStrength) * sinValue);
     }
 
     void SelectChoice(int choiceIndex)
