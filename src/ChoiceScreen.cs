@@ -71,7 +71,7 @@ public class ChoiceScreen : AScreen
             // Copy the loop variable so each listener captures its own index rather than the final
             // value of i.
             int index = i;
-            choiceButtons[index].GetComponent<Button>().onClick.AddListener(() => OnClickChoiceBTN(index));
+            choiceButtons[index].onClick.AddListener(() => OnClickChoiceBTN(index));
         }
     }
 
@@ -299,6 +299,6 @@ public class ChoiceScreen : AScreen
     protected override void OnDestroy()
     {
         for (int i = 0; i < choiceButtons.Count; i++)
-            choiceButtons[i].GetComponent<Button>().onClick.RemoveAllListeners();
+            choiceButtons[i].onClick.RemoveAllListeners();
     }
 }

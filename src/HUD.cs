@@ -105,7 +105,7 @@ public class HUD : AScreen
         {
             ShowBothBar(false);
 
-            currentFocusMultiplier = currentFocusMultiplier -= 2;
+            currentFocusMultiplier -= 2;
             // Clamped at 0 so repeated work phases cannot make the multiplier negative.
             currentFocusMultiplier = Mathf.Clamp(currentFocusMultiplier, 0, currentFocusMultiplier);
             focusText.text = currentFocusMultiplier == 0 ? "0" : "X" + currentFocusMultiplier.ToString();
@@ -151,7 +151,7 @@ public class HUD : AScreen
             if (isfinished)
             {
                 // A completed focus phase adds 2 to the multiplier, so two in a row give X4.
-                currentFocusMultiplier = currentFocusMultiplier += 2;
+                currentFocusMultiplier += 2;
                 focusText.text = "X" + currentFocusMultiplier.ToString();
 
                 focusWorkFiller.fillAmount = 0;

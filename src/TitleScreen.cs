@@ -53,7 +53,7 @@ public class TitleScreen : AScreen
         if (switchTween != null) switchTween.Kill();
 
         float pivotX = value ? 0 : 1;
-        switchTween = (firstGameSwitch.transform as RectTransform).DOPivotX(pivotX, .25f);
+        switchTween = (firstGameSwitch as RectTransform).DOPivotX(pivotX, .25f);
 
         firstGameBGImage.color = value ? Color.white : firstGameOffColor;
         firstGameSwitch.GetComponent<Image>().color = value ? Color.white : firstGameOffColor;
