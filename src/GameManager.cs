@@ -83,10 +83,10 @@ public class GameManager : MonoBehaviour
         string key = currentSequenceID.Substring(0, 5);
         var answerDatas = TextsDatas.answersDatas[key];
 
-        string answerA = TextsDatas.choicesDatas[key + "/" + answerDatas.rigthAnswers[0].ToString()];
+        string answerA = TextsDatas.choicesDatas[key + "/" + answerDatas.rightAnswers[0].ToString()];
         // answerB stays null when there is only one right answer, and AnswerScreen then hides the
         // second slot.
-        string answerB = answerDatas.rigthAnswers.Count > 1 ? TextsDatas.choicesDatas[key + "/" + answerDatas.rigthAnswers[1].ToString()] : null;
+        string answerB = answerDatas.rightAnswers.Count > 1 ? TextsDatas.choicesDatas[key + "/" + answerDatas.rightAnswers[1].ToString()] : null;
 
         UIManager.Instance.ShowScreen(UIManager.SCREEN.ANSWER);
 

@@ -144,11 +144,11 @@ public class HUD : AScreen
         return revisionWorkFiller.fillAmount = Mathf.Clamp01(revisionFiller.fillAmount + amount);
     }
 
-    public void SetFocusFillAmount(float amount, bool isfinished)
+    public void SetFocusFillAmount(float amount, bool isFinished)
     {
         focusFiller.DOFillAmount(Mathf.Clamp01(amount), fillBarDuration).SetEase(Ease.OutCubic).OnComplete(() =>
         {
-            if (isfinished)
+            if (isFinished)
             {
                 // A completed focus phase adds 2 to the multiplier, so two in a row give X4.
                 currentFocusMultiplier += 2;

@@ -29,7 +29,7 @@ public class InteractiveManager : MonoBehaviour
     [SerializeField] private int holdCountPerSequence = 5;
 
     /* AND EVEN MORE */
-    private SequenceInteractive.INTERACTIVE_TYPE currentInterativeType;
+    private SequenceInteractive.INTERACTIVE_TYPE currentInteractiveType;
     private Action DoAction;
     private HUD hud;
     private int currentActionCount;
@@ -66,7 +66,7 @@ public class InteractiveManager : MonoBehaviour
 
     public void SetInteractivity(SequenceInteractive.INTERACTIVE_TYPE type)
     {
-        currentInterativeType = type;
+        currentInteractiveType = type;
         // The action count and the swipe result start again for every interactive sequence.
         currentActionCount = 0;
         hasDoneCorrectSwipe = false;
@@ -101,7 +101,7 @@ public class InteractiveManager : MonoBehaviour
 
     private void LeaveInteractivity()
     {
-        hud.SetInteractiveUIVisibility(currentInterativeType, false);
+        hud.SetInteractiveUIVisibility(currentInteractiveType, false);
         // Switching back to the no-op handler before requesting the next sequence stops further
         // taps from counting toward this one.
         SetModeVoid();

@@ -20,5 +20,5 @@ public class SequenceInteractive : Sequence
     /// <summary>
     /// Read-only view of the value set in the inspector.
     /// </summary>
-    public INTERACTIVE_TYPE InterarctiveType => interarctiveType;
+    public INTERACTIVE_TYPE InteractiveType => interarctiveType;
 }

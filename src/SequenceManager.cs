@@ -127,7 +127,7 @@ public class SequenceManager : MonoBehaviour
         // Interactivity is set up before the new sequence becomes current and starts playing.
         if (sequences[id] is SequenceInteractive)
         {
-            InteractiveManager.Instance.SetInteractivity((sequences[id] as SequenceInteractive).InterarctiveType);
+            InteractiveManager.Instance.SetInteractivity((sequences[id] as SequenceInteractive).InteractiveType);
         }
 
         currentSequence = sequences[id];
@@ -201,12 +201,12 @@ public class SequenceManager : MonoBehaviour
     [Serializable]
     public struct AnswerDatas
     {
-        public List<Sequence.CHOICE> rigthAnswers;
+        public List<Sequence.CHOICE> rightAnswers;
         public string commentary;
 
-        public AnswerDatas(List<Sequence.CHOICE> rigthAnswers, string commentary)
+        public AnswerDatas(List<Sequence.CHOICE> rightAnswers, string commentary)
         {
-            this.rigthAnswers = rigthAnswers;
+            this.rightAnswers = rightAnswers;
             this.commentary = commentary;
         }
     }
